@@ -1,0 +1,51 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class CharactersCurve : MonoBehaviour {
+	[SerializeField]
+	TransformCurve curve;
+	
+	[SerializeField]
+	float startBeat;
+	
+	[SerializeField]
+	float characterSpacingSamples;
+	
+	[SerializeField]
+	float durationInBeats = 8;
+
+	void Update() {
+		var sampleCount = curve.SampleCount();
+		// Map from beat 0 .. durationInBeats to sample 0 .. sampleCount - 1
+		var parameter = ((float)AudioTime.beat - startBeat) / durationInBeats * (sampleCount - 1);
+
+		for (int i = 0; i < transform.childCount; ++i) {
+			var child = transform.GetChild(i);
+			if (parameter < 0.0f || parameter > sampleCount - 1) {
+				if (child.gameObject.activeSelf)
+					child.gameObject.SetActive(false);
+			} else {
+				if (!child.gameObject.activeSelf)
+					child.gameObject.SetActive(true);
+				// parameter is shared, so offsets accumulate: child i sits spacing·i(i+1)/2
+				// samples ahead, e.g. child 3 at 6 spacings.
+				parameter += i * characterSpacingSamples;
+				Vector3 p, d, n;
+				curve.SampleAt(parameter, out p, out d, out n);
+
+				RaycastHit hit;
+				// Snaps the point down onto the first collider below it; with no hit, the curve
+				// height is kept.
+				var ray = Physics.Raycast(p, Vector3.down, out hit);
+				
+				if (ray) {
+					p.y = hit.point.y;
+				}
+				
+				var r = Quaternion.LookRotation(d, Vector3.up);
+				child.position = p;
+				child.rotation = r;
+			}
+		}
+	}
+}
