@@ -28,9 +28,9 @@ public class AnimateExplosion : MonoBehaviour {
 	
 	void Update () {
 		var laserFade = ((float)AudioTime.beat - startBeat) / laserFadeInDuration;
-		// E.g. fade-in 2, explosionDuration 4, 6 beats past startBeat: laserFade is 3 and
-		// explosion is 0.25.
-		var explosion = (laserFade - laserFadeInDuration) / explosionDuration;
+		// Runs over explosionDuration beats from the end of the fade-in, e.g. fade-in 2,
+		// explosionDuration 4, 6 beats past startBeat: laserFade is 3 and explosion is 1.
+		var explosion = ((float)AudioTime.beat - startBeat - laserFadeInDuration) / explosionDuration;
 		laser.localScale = new Vector3(0.4f, 8 * Mathf.Clamp01(laserFade), 0.4f);
 		laser.localPosition = new Vector3(0, 8 * Mathf.Clamp01(laserFade) - 16, 0);
 

@@ -6,9 +6,8 @@ public static class AudioTime
     {
         get
         {
-            // Falls back to game time when Master has no AudioSource; this needs Master._instance
-            // already set.
-            AudioSource source = Master._instance.GetComponent<AudioSource>();
+            // Falls back to game time when Master has no AudioSource.
+            AudioSource source = Master.instance.GetComponent<AudioSource>();
             if (source != null) { return source.time; }
             return Time.time;
         }

@@ -27,11 +27,9 @@ public class CharactersCurve : MonoBehaviour {
 			} else {
 				if (!child.gameObject.activeSelf)
 					child.gameObject.SetActive(true);
-				// parameter is shared, so offsets accumulate: child i sits spacing·i(i+1)/2
-				// samples ahead, e.g. child 3 at 6 spacings.
-				parameter += i * characterSpacingSamples;
+				// Child i sits i spacings ahead, e.g. child 3 at 3 spacings.
 				Vector3 p, d, n;
-				curve.SampleAt(parameter, out p, out d, out n);
+				curve.SampleAt(parameter + i * characterSpacingSamples, out p, out d, out n);
 
 				RaycastHit hit;
 				// Snaps the point down onto the first collider below it; with no hit, the curve

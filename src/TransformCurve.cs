@@ -148,4 +148,32 @@ public class TransformCurve : MonoBehaviour
         if (samples.Count == 0) { Resample(); }
         return samples.Count;
     }
+
+    /// <summary>
+    /// sample counts resampled points and wraps past either end; a fraction interpolates between
+    /// neighbouring samples. normal is the horizontal side vector, for offsets across the curve.
+    /// </summary>
+    public void SampleAt(float sample, out Vector3 position, out Vector3 direction, out Vector3 normal)
+    {
+        int count = SampleCount();
+        int i = Mathf.FloorToInt(sample);
+        float p = sample - i;
+        i = ((i % count) + count) % count;
+        Vector3 v0 = samples[i];
+        Vector3 v1 = samples[(i+1) % count];
+        position = Vector3.Lerp(v0, v1, p);
+        direction = (v1-v0).normalized;
+        normal = Vector3.Cross(direction, Vector3.up).normalized;
+    }
+
+    void OnDrawGizmos()
+    {
+        foreach (Vector3[] segment in IterSegments())
+        {
+            for (int i=0; i<DISPLAY_SEGMENTS; i+=1)
+            {
+                Gizmos.DrawLine(BezierInterp(segment, (float)i/DISPLAY_SEGMENTS), BezierInterp(segment, (float)(i+1)/DISPLAY_SEGMENTS));
+            }
+        }
+    }
 }
