@@ -83,9 +83,9 @@ public class TimingTests : SceneTest {
 
 	[Fact]
 	public void RotateTurnsSteadilyWithTime() {
-		var rotate = Add<Rotate>("Rotate", "speed", Mathf.PI / 8, "axis", Vector3.up);
-		Player.Frame(1);
-		Player.Frame(1);
+		var rotate = Add<Rotate>("Rotate", "speed", Mathf.PI / 4, "axis", Vector3.up);
+		Player.Frame(0.5f);
+		Player.Frame(0.5f);
 		Near(Vector3.right, rotate.transform.forward);
 	}
 

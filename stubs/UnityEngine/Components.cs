@@ -78,7 +78,7 @@ namespace UnityEngine
         public float duration { get; set; }
     }
 
-    public enum MeshTopology { Triangles = 0 }
+    public enum MeshTopology { Triangles }
 
     public class Mesh : Object
     {
@@ -123,7 +123,7 @@ namespace UnityEngine
 
     public class MeshRenderer : Component { }
 
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum WrapMode { Default, Once, Loop, PingPong, ClampForever }
 
     public class AnimationClip : Object
     {

@@ -146,14 +146,9 @@ namespace UnityEngine
     /// </summary>
     public static class Random
     {
-        static int currentSeed;
         static System.Random stream = new System.Random();
 
-        public static int seed
-        {
-            get { return currentSeed; }
-            set { currentSeed = value; stream = new System.Random(value); }
-        }
+        public static int seed { set { stream = new System.Random(value); } }
 
         public static float value { get { return (float)stream.NextDouble(); } }
 

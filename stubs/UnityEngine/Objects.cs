@@ -20,7 +20,7 @@ namespace UnityEngine
         public RequireComponent(params Type[] types) { this.types = types; }
     }
 
-    public enum HideFlags { None = 0, HideAndDontSave = 13 }
+    public enum HideFlags { None, HideAndDontSave }
 
     public class Object
     {
