@@ -10,11 +10,11 @@ public class SceneTests : SceneTest {
 	/// <summary>
 	/// Two times of day: entry v is v grey, with power v, bloom v, glow 2v and light angle 90v.
 	/// </summary>
-	SkyColors Sky(string name = "Sky") {
+	SkyColors Sky() {
 		var camera = Add<Camera>("Bloom camera");
 		blooms = new[] { camera.gameObject.AddComponent<Bloom>(), camera.gameObject.AddComponent<Bloom>() };
 		sun = Add<Light>("Sun");
-		return Add<SkyColors>(name, "sky", sky, "sun", sun, "bounce", Add<Light>("Bounce"), "ambient", Add<Light>("Ambient"),
+		return Add<SkyColors>("Sky", "sky", sky, "sun", sun, "bounce", Add<Light>("Bounce"), "ambient", Add<Light>("Ambient"),
 			"bloomGlowCamera", camera, "cycle", new[] { 0, 1 }.Select(v => new {
 				horizon = new Color(v, v, v), sun = new Color(v, v, v), fogColor = new Color(v, v, v),
 				power = v, bloomBias = v, glowBias = 2 * v, lightAngle = 90 * v }));
