@@ -266,7 +266,7 @@ namespace UnityEngine
         {
             direction.Normalize();
             float nearest = float.PositiveInfinity;
-            foreach (BoxCollider box in Player.scene.Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<BoxCollider>()))
+            foreach (BoxCollider box in Player.Active<BoxCollider>())
             {
                 Vector3 center = box.transform.position, scale = box.transform.lossyScale;
                 float[] o = { origin.x - center.x, origin.y - center.y, origin.z - center.z };

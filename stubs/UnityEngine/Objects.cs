@@ -35,7 +35,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Component
         {
-            return Player.scene.Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<T>()).FirstOrDefault();
+            return Player.Active<T>().FirstOrDefault();
         }
 
         /// <summary>
