@@ -53,6 +53,8 @@ public class MeshTests : SceneTest {
 	public void RoomsAndRoofsAreTheSameForTheSameSeed() {
 		var rooms = new[] { Add<Room>("Room", "seed", 5), Add<Room>("Room", "seed", 5), Add<Room>("Room", "seed", 6) };
 		var roofs = new[] { Add<Roof>("Roof", "seed", 5), Add<Roof>("Roof", "seed", 5) };
+		// In edit mode, where the mesh is rebuilt from the seed each Update.
+		Application.isPlaying = false;
 		At(0);
 		var first = MeshOf(rooms[0]).vertices;
 		Assert.Equal(first, MeshOf(rooms[1]).vertices);
