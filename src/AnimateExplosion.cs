@@ -36,7 +36,7 @@ public class AnimateExplosion : MonoBehaviour {
 
 		var clamped = Mathf.Clamp01(explosion);
 		// Rises almost at once and falls back to 0 by explosion 1.
-		var sine = Mathf.Pow(Mathf.Sin(Mathf.Pow(clamped, 1.0f / 8.0f) * Mathf.PI), 1.0f / 4);
+		var sine = Mathf.Pow(Mathf.Max(0.0f, Mathf.Sin(Mathf.Pow(clamped, 1.0f / 8.0f) * Mathf.PI)), 1.0f / 4);
 		particleSystem.startColor = new Color(sine, sine, sine, sine);
 		particleSystem.transform.localScale = Vector3.one * (Mathf.Pow(Mathf.Max(0.0f, explosion), 3.0f) * 10.0f);
 		material.SetFloat("_Fade", Mathf.Clamp01(1.0f - explosion * 1.5f));

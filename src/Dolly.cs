@@ -35,7 +35,7 @@ public class Dolly : MonoBehaviour {
 
 	void Update () {
 		var parameter = ((float)AudioTime.beat - startBeat) / durationInBeats;
-		if (parameter < 0.0f || parameter > 1.0f) {
+		if (parameter < 0.0f || parameter > 1.0f || target == null) {
 			return;
 		}
 

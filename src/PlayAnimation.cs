@@ -31,8 +31,8 @@ public class PlayAnimation : MonoBehaviour {
 				}
 				break;
 			case WrapMode.PingPong:
-				// Triangle wave: 0 at even values, 1 at odd values.
-				parameter = Mathf.Abs(((parameter + 1.0f) % 2.0f) - 1.0f);
+				// Triangle wave: 0 at even values, 1 at odd values; adding 2 keeps the remainder in 0..2.
+				parameter = Mathf.Abs((((parameter + 1.0f) % 2.0f + 2.0f) % 2.0f) - 1.0f);
 				break;
 			case WrapMode.ClampForever:
 				parameter = Mathf.Clamp01(parameter);

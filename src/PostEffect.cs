@@ -10,6 +10,9 @@ public class PostEffect : MonoBehaviour
     /// </summary>
     void OnRenderImage(RenderTexture src, RenderTexture dst)
     {
-        Graphics.Blit(src, dst, mtl);
+        if (mtl)
+            Graphics.Blit(src, dst, mtl);
+        else
+            Graphics.Blit(src, dst);
     }
 }

@@ -16,6 +16,7 @@ public class SandWormParticleSpawner : MonoBehaviour
         if (Physics.Raycast(transform.position + transform.forward*1.5f, -transform.forward, out h, 0.5f))
         {
             lastHit = h.point;
+            flip = false;
             canSpawn = true;
         }
         else if(Physics.Raycast(transform.position + transform.forward*1.0f, transform.forward, out h, 0.5f))

@@ -91,9 +91,11 @@ public class AnimationTests : SceneTest {
 		for (int i = 0; i < modes.Length; ++i) {
 			Near(expected[i], animations[i]["clip"].time);
 		}
-		// Before the start, Loop counts back from the end.
+		// Before the start, Loop counts back from the end, and PingPong keeps its triangle.
 		At(-1);
 		Near(5, animations[1]["clip"].time);
+		At(-6);
+		Near(4, animations[2]["clip"].time);
 	}
 
 	[Fact]

@@ -182,6 +182,8 @@ public class SceneTests : SceneTest {
 	public void DollyEasesInOutOrBoth() {
 		var both = Dolly("easeIn", true, "easeOut", true);
 		var easeIn = Dolly("easeIn", true);
+		// A dolly without a target moves nothing.
+		Add<Dolly>("Idle dolly", "durationInBeats", 4, "A", Point("C", 0, 0, 0), "B", Point("D", 1, 0, 0));
 		At(1);
 		float cos = (1 - Mathf.Cos(Mathf.PI / 4)) / 2;
 		Near(10 * cos, both.transform.position.x);
@@ -220,10 +222,14 @@ public class SceneTests : SceneTest {
 	}
 
 	[Fact]
-	public void PostEffectBlitsThroughItsMaterial() {
+	public void PostEffectBlitsThroughItsMaterialOrCopiesWithout() {
 		var material = new Material(null);
-		Add<PostEffect>("Camera", "mtl", material).gameObject.AddComponent<Camera>();
+		var effect = Add<PostEffect>("Camera", "mtl", material);
+		effect.gameObject.AddComponent<Camera>();
 		Player.Frame(0);
 		Assert.Same(material, Graphics.lastMaterial);
+		Player.Set(effect, "mtl", null);
+		Player.Frame(0);
+		Assert.Null(Graphics.lastMaterial);
 	}
 }

@@ -33,9 +33,15 @@ namespace UnityEngine
         public static Material lastMaterial;
 
         /// <summary>
-        /// Copies nothing.
+        /// Copies nothing; as in Unity, a null material throws.
         /// </summary>
-        public static void Blit(RenderTexture source, RenderTexture dest, Material mat) { lastMaterial = mat; }
+        public static void Blit(RenderTexture source, RenderTexture dest, Material mat)
+        {
+            if (mat == null) { throw new ArgumentNullException("mat"); }
+            lastMaterial = mat;
+        }
+
+        public static void Blit(RenderTexture source, RenderTexture dest) { lastMaterial = null; }
     }
 
     public static class RenderSettings
