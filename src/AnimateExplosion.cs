@@ -27,10 +27,10 @@ public class AnimateExplosion : MonoBehaviour {
 	Transform[] trailParticles;
 	
 	void Update () {
-		var laserFade = ((float)AudioTime.beat - startBeat) / laserFadeInDuration;
+		var laserFade = (AudioTime.beat - startBeat) / laserFadeInDuration;
 		// Runs over explosionDuration beats from the end of the fade-in, e.g. fade-in 2,
 		// explosionDuration 4, 6 beats past startBeat: laserFade is 3 and explosion is 1.
-		var explosion = ((float)AudioTime.beat - startBeat - laserFadeInDuration) / explosionDuration;
+		var explosion = (AudioTime.beat - startBeat - laserFadeInDuration) / explosionDuration;
 		laser.localScale = new Vector3(0.4f, 8 * Mathf.Clamp01(laserFade), 0.4f);
 		laser.localPosition = new Vector3(0, 8 * Mathf.Clamp01(laserFade) - 16, 0);
 
@@ -48,7 +48,7 @@ public class AnimateExplosion : MonoBehaviour {
 
 		// The laser material fades from 1 to 0 over one beat, starting a quarter of
 		// explosionDuration after the fade-in.
-		var laserClamped = Mathf.Clamp01(1.0f - ((float)AudioTime.beat - startBeat - laserFadeInDuration - explosionDuration * 0.25f));
+		var laserClamped = Mathf.Clamp01(1.0f - (AudioTime.beat - startBeat - laserFadeInDuration - explosionDuration * 0.25f));
 		laserMaterial.SetFloat("_Fade", laserClamped);
 	}
 }

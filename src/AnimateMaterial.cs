@@ -19,7 +19,7 @@ public class AnimateMaterial : MonoBehaviour {
 	
 	void Update () {
 		// Not clamped, so _Fade keeps extrapolating past start and end outside the beat window.
-		var parameter = ((float)AudioTime.beat - startBeat) / durationInBeats;
+		var parameter = (AudioTime.beat - startBeat) / durationInBeats;
 		target.SetFloat("_Fade", (end - start) * parameter + start);
 	}
 }

@@ -31,7 +31,7 @@ class AnimateVignette : MonoBehaviour {
 				}
 			
 				// E.g. keys at beats 8 and 12 with beat 9 give 0.25.
-				var parameter = ((float)(AudioTime.beat - keys[i - 1].beat) / (keys[i].beat - keys[i - 1].beat));
+				var parameter = (AudioTime.beat - keys[i - 1].beat) / (keys[i].beat - keys[i - 1].beat);
 				var scale = (keys[i].scale - keys[i - 1].scale) * parameter + keys[i - 1].scale;
 				var power1 = (keys[i].power1 - keys[i - 1].power1) * parameter + keys[i - 1].power1;
 				var power2 = (keys[i].power2 - keys[i - 1].power2) * parameter + keys[i - 1].power2;

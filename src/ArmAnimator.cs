@@ -23,9 +23,9 @@ public class ArmAnimator : MonoBehaviour {
 	TimedParticle[] timedParticles = new TimedParticle[]{};
 
 	void Update () {
-		var parameter = (float)AudioTime.beat - startBeat;
+		var parameter = AudioTime.beat - startBeat;
 		
-		var afterClosingParam = (startClosingBeat - (float)AudioTime.beat);
+		var afterClosingParam = startClosingBeat - AudioTime.beat;
 		
 		// Rises from startBeat, then falls back toward startClosingBeat, e.g. with start 0 and
 		// closing 10, clip time peaks at beat 5 and returns to 0 at beat 10.

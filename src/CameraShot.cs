@@ -50,7 +50,7 @@ public class CameraShot : MonoBehaviour {
 	
 	// Returns true if active
 	bool Parameter(out float result) {
-		result = ((float)AudioTime.beat - startBeat) / durationInBeats;
+		result = (AudioTime.beat - startBeat) / durationInBeats;
 		if (result < 0.0f || result > 1.0f) {
 			return false;
 		}

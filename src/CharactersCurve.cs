@@ -17,7 +17,7 @@ public class CharactersCurve : MonoBehaviour {
 	void Update() {
 		var sampleCount = curve.SampleCount();
 		// Map from beat 0 .. durationInBeats to sample 0 .. sampleCount - 1
-		var parameter = ((float)AudioTime.beat - startBeat) / durationInBeats * (sampleCount - 1);
+		var parameter = (AudioTime.beat - startBeat) / durationInBeats * (sampleCount - 1);
 
 		for (int i = 0; i < transform.childCount; ++i) {
 			var child = transform.GetChild(i);

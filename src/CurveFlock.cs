@@ -26,7 +26,7 @@ public class CurveFlock : MonoBehaviour {
 		// Same seed every frame, so each child gets the same jitter every frame.
 		var random = new System.Random(c);
 		
-		var loopParameter = ((float)AudioTime.beat) * samplesPerBeat / c;
+		var loopParameter = AudioTime.beat * samplesPerBeat / c;
 
 		var parameter = loopParameter * (c - 1);
 		for (int i = 0; i < transform.childCount; ++i) {

@@ -24,11 +24,11 @@ public class DamParticleTiming : MonoBehaviour {
 	/// Before startBeat emission is 0.
 	/// </summary>
 	void Update () {
-		var parameter = (float)AudioTime.beat - startBeat;
+		var parameter = AudioTime.beat - startBeat;
 		var stepDurationInBeats = startClosingBeat - startBeat;
 		var stepParameter = 1.0f / stepDurationInBeats;
 		var sizeDelta = endSize - startSize;
-		var emRate = (float)emissionRate / stepDurationInBeats;
+		var emRate = emissionRate / stepDurationInBeats;
 		var posDelta = sizeDelta / 2;
 		if (parameter < 0.0f) {
 			particleSystem.emissionRate = 0.0f;

@@ -34,7 +34,7 @@ public class Dolly : MonoBehaviour {
 	Transform lookAt;
 
 	void Update () {
-		var parameter = ((float)AudioTime.beat - startBeat) / durationInBeats;
+		var parameter = (AudioTime.beat - startBeat) / durationInBeats;
 		if (parameter < 0.0f || parameter > 1.0f || target == null) {
 			return;
 		}

@@ -15,7 +15,7 @@ public class PlayAnimation : MonoBehaviour {
 	float normalizedEndTime;
 
 	void Update () {
-		var parameter = ((float)AudioTime.beat - startBeat) / durationInBeats;
+		var parameter = (AudioTime.beat - startBeat) / durationInBeats;
 		
 		// Only these modes are folded into 0..1; other modes pass the raw value.
 		switch (animation.clip.wrapMode) {

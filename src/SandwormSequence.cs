@@ -24,7 +24,7 @@ public class SandwormSequence : MonoBehaviour {
 		// 60/BPM is seconds per beat, so beat below is seconds past startBeat +
 		// sandWormBeatOffset.
 		var bps = 60.0f / AudioTime.BPM;
-		var beat = ((float)AudioTime.beat - startBeat - sandWormBeatOffset) * bps; 
+		var beat = (AudioTime.beat - startBeat - sandWormBeatOffset) * bps; 
 		
 		// The animation is shown and posed until 0.2 s past that point, then hidden.
 		if (beat > 0.2f) {
@@ -38,7 +38,7 @@ public class SandwormSequence : MonoBehaviour {
 			
 			// Poses the clip at exactly this time without letting it run on its own.
 			animation.Play();
-			animation[animation.clip.name].time = ((float)AudioTime.beat - startBeat) * bps;
+			animation[animation.clip.name].time = (AudioTime.beat - startBeat) * bps;
 			animation.Sample();
 			animation.Stop();
 		}
