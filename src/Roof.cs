@@ -52,8 +52,8 @@ class Roof : Construction
 		{
 			// Points are pulled toward the apex by their height fraction. With width 4 and
 			// rightness 0.5, a point at half height with x 0 moves to x 1.
-			float door = points[v].y / height, normalDoor = 1 - door;
-			points[v] = new Vector3(points[v].x * normalDoor + width * door * rightness, points[v].y, points[v].z);
+			float pull = points[v].y / height, stay = 1 - pull;
+			points[v] = new Vector3(points[v].x * stay + width * pull * rightness, points[v].y, points[v].z);
 		}
 
 		Beams(points, beams, Vector3.zero, Vector3.one, ref vertices, ref beamIndices);

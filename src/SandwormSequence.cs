@@ -21,13 +21,13 @@ public class SandwormSequence : MonoBehaviour {
 	GameObject sandworm;
 	
 	void Update() {
-		// 60/BPM is seconds per beat, so beat below is seconds past startBeat +
+		// 60/BPM is seconds per beat, so seconds below counts from startBeat +
 		// sandWormBeatOffset.
-		var bps = 60.0f / AudioTime.BPM;
-		var beat = (AudioTime.beat - startBeat - sandWormBeatOffset) * bps; 
+		var beatTime = 60.0f / AudioTime.BPM;
+		var seconds = (AudioTime.beat - startBeat - sandWormBeatOffset) * beatTime; 
 		
 		// The animation is shown and posed until 0.2 s past that point, then hidden.
-		if (beat > 0.2f) {
+		if (seconds > 0.2f) {
 			if (animation.gameObject.activeSelf) {
 				animation.gameObject.SetActive(false);
 			}
@@ -38,13 +38,13 @@ public class SandwormSequence : MonoBehaviour {
 			
 			// Poses the clip at exactly this time without letting it run on its own.
 			animation.Play();
-			animation[animation.clip.name].time = (AudioTime.beat - startBeat) * bps;
+			animation[animation.clip.name].time = (AudioTime.beat - startBeat) * beatTime;
 			animation.Sample();
 			animation.Stop();
 		}
 		
 		
-		if (beat < 0) {
+		if (seconds < 0) {
 			if (sandworm.activeSelf) {
 				sandworm.SetActive(false);
 			}
@@ -55,7 +55,7 @@ public class SandwormSequence : MonoBehaviour {
 			}
 		}
 		
-		var s = beat * sandWormSpeed * 0.5f;
+		var s = seconds * sandWormSpeed * 0.5f;
 		if (s < -4 * 0.5f) {
 			if (sandworm.activeSelf) {
 				sandworm.SetActive(false);

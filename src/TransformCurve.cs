@@ -79,8 +79,8 @@ public class TransformCurve : MonoBehaviour
             {
                 v = cvs[cvs.Count-1];
             }
-            Vector3 dSq = samples[samples.Count-1] - v;
-            float dSqLen = Vector3.Dot(dSq, dSq);
+            Vector3 d = samples[samples.Count-1] - v;
+            float dSqLen = Vector3.Dot(d, d);
             if (Mathf.Abs(dSqLen - sd) < st) 
             { 
                 samples.Add(v);
@@ -92,8 +92,8 @@ public class TransformCurve : MonoBehaviour
             }
             else
             {
-                dSq = cvs[cvs.Count-1] - v;
-                float endSqLen = Vector3.Dot(dSq, dSq);
+                d = cvs[cvs.Count-1] - v;
+                float endSqLen = Vector3.Dot(d, d);
                 if (endSqLen < st)
                 {
                     break;
