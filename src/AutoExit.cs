@@ -2,14 +2,6 @@ using UnityEngine;
 
 public class AutoExit : MonoBehaviour
 {
-    void Awake()
-    {
-        if (Application.isEditor && Application.isPlaying)
-        {
-            AudioSource audioSource = GetComponent<AudioSource>();
-        }
-    }
-    
     /// <summary>
     /// Quits when the track ends, as well as on Escape; this needs an AudioSource on the same
     /// object.

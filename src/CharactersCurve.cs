@@ -34,9 +34,7 @@ public class CharactersCurve : MonoBehaviour {
 				RaycastHit hit;
 				// Snaps the point down onto the first collider below it; with no hit, the curve
 				// height is kept.
-				var ray = Physics.Raycast(p, Vector3.down, out hit);
-				
-				if (ray) {
+				if (Physics.Raycast(p, Vector3.down, out hit)) {
 					p.y = hit.point.y;
 				}
 				
