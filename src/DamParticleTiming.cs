@@ -37,7 +37,7 @@ public class DamParticleTiming : MonoBehaviour {
 			transform.localScale = new Vector3(startSize + sizeDelta * parameter * stepParameter, 5, 5);
 			particleSystem.emissionRate = parameter * emRate;
 		} else {
-			particleSystem.emissionRate = (startClosingBeat - startBeat) * emRate;
+			particleSystem.emissionRate = stepDurationInBeats * emRate;
 		}
 	}
 }

@@ -123,7 +123,7 @@ class SceneSequencer : MonoBehaviour
         {
             // Blends time of day from the previous scene's value to this one's as the scene fades
             // in.
-            float timeOfDay = scenes[i-1].timeOfDay + ((scenes[i]).timeOfDay - scenes[i-1].timeOfDay)*fade;
+            float timeOfDay = scenes[i-1].timeOfDay + (scenes[i].timeOfDay - scenes[i-1].timeOfDay)*fade;
             timeOfDayTarget.SetTime(timeOfDay);
         }
     }
